@@ -35,7 +35,7 @@ namespace milaZa
         private bool _isStopped = false;
 
         private static string MqttUriWithOptions =>
-            "tcp://203.0.113.10:61616"
+            System.Configuration.ConfigurationManager.AppSettings["MqttUri"]
             + $"?wireFormat.maxInactivityDuration={KeepAliveTime}";
 
         public event EventHandler<MqttEventArgs> AddNotiSubscribe;

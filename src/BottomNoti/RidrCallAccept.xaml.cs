@@ -3,10 +3,6 @@
  * the order id, maps the agency type code to a name with GetRidrName, turns the call's minutes
  * into an expected arrival clock time, and then notifies bindings of all three values.
  */
-using milaZa.Command;
-using milaZa.component;
-using milaZa.component.order;
-using milaZa.mbr;
 using milaZa.model;
 using Newtonsoft.Json;
 using System;

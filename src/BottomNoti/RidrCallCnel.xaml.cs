@@ -3,10 +3,6 @@
  * the order id from the rider message, turns the agency type code into a display name with
  * GetRidrName, and then raises change notifications for both values.
  */
-using milaZa.Command;
-using milaZa.component;
-using milaZa.component.order;
-using milaZa.mbr;
 using milaZa.model;
 using Newtonsoft.Json;
 using System.ComponentModel;

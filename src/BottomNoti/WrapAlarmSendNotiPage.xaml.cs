@@ -2,9 +2,6 @@
  * Backs a page saying a wrap-up alarm was sent for an order; the constructor stores the given
  * order id and raises one change notification for it.
  */
-using milaZa.Command;
-using milaZa.component.order;
-using milaZa.mbr;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Windows;

@@ -24,7 +24,7 @@ namespace milaZa.Network
 
         public MainApi()
         {
-            baseUrl = "https://pos-api.example"; // 배포용.
+            baseUrl = System.Configuration.ConfigurationManager.AppSettings["PosApiUrl"];
             DateTime sd = DateTime.Now;
             startTs = sd.AddDays(-20).ToString("yyyy-MM-dd 00:00:00");
             DateTime ed = DateTime.Now;

@@ -57,6 +57,11 @@ namespace milaZa.login
             }
         }
 
+        private void LoginPwdTxt_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((LoginViewModel)DataContext).Pwd = LoginPwdTxt.Password;
+        }
+
         private void Timer_Tick(object sender, EventArgs e)
         {
             CurrentTimeTxt.Text = DateTime.Now.ToString("MM.dd (ddd) HH:mm");

@@ -1,6 +1,5 @@
 using milaZa.model;
 using milaZa.modal;
-using milaZa.service;
 using milaZa.viewModel;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using milaZa.View.modal;
 using Microsoft.Win32;
 using milaZa.model;
 using Newtonsoft.Json;
@@ -13,13 +12,12 @@ using System.Windows;
 using System.Reflection;
 using System.ComponentModel;
 using System.Net.Mail;
-using milaZa.function;
 
 namespace milaZa.viewModel
 {
     public class LoginViewModel : BaseViewModel
     {
-        private readonly string baseUrl = "https://login-api.possvc.example"; 
+        private readonly string baseUrl = System.Configuration.ConfigurationManager.AppSettings["LoginApiUrl"];
         private string pwd;
 
         // login Error

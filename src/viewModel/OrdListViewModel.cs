@@ -464,7 +464,7 @@ namespace milaZa.viewModel
                     }));
                     Dictionary<string, object> Args = new Dictionary<string, object>();
                     Args["orderId"] = data.id;
-                    Args["orderDoneMinutes"] = data.completeTime;
+                    Args["completeTime"] = data.completeTime;
                     Args["orderStatus"] = (data.deliveryType == 1) ? 6 : 5;
                     InnerEvent.Instance().TriggerOrdEvent(Args);
                 }
@@ -593,7 +593,7 @@ namespace milaZa.viewModel
 
                         Dictionary<string, object> Args = new Dictionary<string, object>();
                         Args["orderId"] = data.id;
-                        Args["orderDoneMinutes"] = modalWind.DuringTime;
+                        Args["completeTime"] = modalWind.DuringTime;
                         Args["orderStatus"] = 2;
 
                         InnerEvent.Instance().TriggerOrdEvent(Args);

@@ -1,0 +1,9 @@
+namespace milaZa.Service
+{
+    public enum LauncherUpdateStatus
+    {
+        UpToDate,
+        UpdateReady,
+        CheckFailed
+    }
+}

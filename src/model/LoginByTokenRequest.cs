@@ -1,0 +1,7 @@
+namespace milaZa.model
+{
+    public class LoginByTokenRequest
+    {
+        public int userId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace milaZa.model
+{
+    public class MultiShopStatusItem
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace milaZa.model
+{
+    public class OrdProduct
+    {
+        public ProductItem[] product { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace milaZa.model
+{
+    public class SendWrapCmplAlarmMessage
+    {
+        public string orderId { get; set; }
+    }
+}

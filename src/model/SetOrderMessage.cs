@@ -1,0 +1,8 @@
+namespace milaZa.model
+{
+    public class SetOrderMessage
+    {
+        public string orderId { get; set; }
+        public string addressDetail { get; set; }
+    }
+}

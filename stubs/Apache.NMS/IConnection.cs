@@ -1,0 +1,16 @@
+// Small stand-in for the Apache NMS ActiveMQ client, speaking STOMP 1.2; written for this project.
+namespace Apache.NMS
+{
+    public interface IConnection
+    {
+        bool IsStarted { get; }
+
+        event ExceptionListener ExceptionListener;
+
+        void Start();
+
+        ISession CreateSession();
+
+        void Close();
+    }
+}

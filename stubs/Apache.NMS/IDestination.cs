@@ -1,0 +1,7 @@
+// Small stand-in for the Apache NMS ActiveMQ client, speaking STOMP 1.2; written for this project.
+namespace Apache.NMS
+{
+    public interface IDestination
+    {
+    }
+}

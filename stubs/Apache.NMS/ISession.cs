@@ -1,0 +1,12 @@
+// Small stand-in for the Apache NMS ActiveMQ client, speaking STOMP 1.2; written for this project.
+namespace Apache.NMS
+{
+    public interface ISession
+    {
+        ITopic GetTopic(string name);
+
+        IMessageConsumer CreateConsumer(IDestination destination);
+
+        void Close();
+    }
+}

@@ -1,0 +1,8 @@
+// Small stand-in for the Apache NMS ActiveMQ client, speaking STOMP 1.2; written for this project.
+namespace Apache.NMS
+{
+    public interface ITopic : IDestination
+    {
+        string TopicName { get; }
+    }
+}
