@@ -86,7 +86,8 @@ namespace milaZa.modal
                     WrapAlarmPanel.Visibility = Visibility.Visible;
                     break;
                 case 3:
-                    ObservableCollection<DeliAgcyItem> deliWays = mainApi.getUseDeliAgcy(shopId);
+                    // 연결된 대행사와 직접 배달
+                    List<DeliAgcyItem> deliWays = mainApi.getUseDeliAgcy(shopId).Where(x => x.ConnectionStatus == 1).ToList();
                     deliWays.Add(new DeliAgcyItem { agencyType = 0, agencyName = "직접 배달" });
                     DeliWayList.ItemsSource = deliWays;
                     DeliWayList.SelectedIndex = 0;

@@ -18,7 +18,7 @@ namespace milaZa.Tests
                 new ProductItem { name = "콜라", count = 1, price = 2500 }
             };
 
-            string[] lines = form.MenuPrintForm(printType, "띵동치킨", "02-123-4567", menuList, -1000, 3000, 41500, "닭고기: 국내산", false)
+            string[] lines = form.MenuPrintForm(printType, "밀라자 치킨", "02-123-4567", menuList, -1000, 3000, 41500, "닭고기: 국내산", false)
                 .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
             Assert.Contains(lines, x => x.StartsWith("후라이드치킨 x2") && x.EndsWith(priced ? "36,000원" : "x2"));
@@ -28,7 +28,7 @@ namespace milaZa.Tests
             Assert.Equal(priced, Array.Exists(lines, x => x.StartsWith("쿠폰할인") && x.EndsWith("-1,000원")));
             Assert.Equal(priced, Array.Exists(lines, x => x.StartsWith("배달비") && x.EndsWith("3,000원")));
             Assert.Equal(priced, Array.Exists(lines, x => x.StartsWith("합계") && x.EndsWith("41,500원")));
-            Assert.Contains("주문매장: 띵동치킨", lines);
+            Assert.Contains("주문매장: 밀라자 치킨", lines);
             Assert.Contains("매장 연락처: 02-123-4567", lines);
             Assert.Contains("원산지: 닭고기: 국내산", lines);
         }
