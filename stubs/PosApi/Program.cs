@@ -47,6 +47,8 @@ app.MapPost("/login/token", async (HttpRequest req) =>
 });
 
 app.MapGet("/launcher/version", () => Results.Content(state.Launcher.ToString(Formatting.None), "application/json"));
+// The stand-in has no launcher of its own: a placeholder's bytes stand at seed.json's downloadUrl.
+app.MapGet("/launcher/milaZaLauncher.exe", () => Results.File(System.Text.Encoding.ASCII.GetBytes("milaZaLauncher placeholder"), "application/octet-stream"));
 
 // ── 매장 ──
 app.MapGet("/shop/v2/{id:int}", (int id) => state.Shop(id) is JObject shop ? Answer<ShopInfo>(shop) : Results.NotFound());
@@ -127,7 +129,8 @@ app.MapPost("/agency/v2/connection", async (HttpRequest req) =>
     agency["connectionKey"] = body["connectionKey"];
     return Results.Ok();
 });
-// The stand-in agency takes a call at once (riderStatus 2); a cancel gives riderStatus 3.
+// The stand-in agency takes a call at once (riderStatus 2); a cancel gives riderStatus 3. Both are
+// the agency's answer, pushed under a uuid of its own, so the terminal that called gets them too.
 app.MapPost("/agency/v2/rider-call", async (HttpRequest req) =>
 {
     var body = await Body(req);
@@ -137,7 +140,7 @@ app.MapPost("/agency/v2/rider-call", async (HttpRequest req) =>
     order["agencyType"] = body["agencyType"];
     order["agencyAllocateType"] = 2;
     order["riderCallMinutes"] = body["riderCallTime"];
-    Push(10, (string)body["uuid"], (int)order["shopId"], new SetRiderMessage
+    Push(10, "agency-" + Guid.NewGuid().ToString("N"), (int)order["shopId"], new SetRiderMessage
     {
         orderId = (string)order["id"], riderStatus = 2, agencyType = (int)body["agencyType"], riderCallMinutes = (int)body["riderCallTime"],
     });
@@ -151,7 +154,7 @@ app.MapPost("/agency/v2/rider-cancel", async (HttpRequest req) =>
         return Results.NotFound();
     order["agencyType"] = 0;
     order["agencyAllocateType"] = 3;
-    Push(10, (string)body["uuid"], (int)order["shopId"], new SetRiderMessage
+    Push(10, "agency-" + Guid.NewGuid().ToString("N"), (int)order["shopId"], new SetRiderMessage
     {
         orderId = (string)order["id"], riderStatus = 3, agencyType = (int)body["agencyType"],
     });
