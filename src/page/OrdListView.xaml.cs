@@ -20,12 +20,13 @@ namespace milaZa.page
             this.DataContext = new OrdListViewModel(ordTpcd);
             this.Loaded += OrdListView_Loaded;
             OrdTabs = ordTabs;
-            (this.DataContext as OrdListViewModel).ReloadOrdList();
         }
 
+        // 탭을 고를 때마다 (TabControl 이 내용을 다시 Load) 목록을 새로 불러온다
         private void OrdListView_Loaded(object sender, RoutedEventArgs e)
         {
             (this.DataContext as OrdListViewModel).window = Window.GetWindow(this);
+            (this.DataContext as OrdListViewModel).ReloadOrdList();
         }
 
         public void Reload()

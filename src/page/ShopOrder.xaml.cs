@@ -28,6 +28,7 @@ namespace milaZa.page
 
         private async void shopOrder_Loaded(object sender, RoutedEventArgs e)
         {
+            (this.DataContext as milaZa.viewModel.ShopOrderViewModel)?.SubscribeEvent();
             InnerEvent.Instance().NavigateTabEvent += ShopOrder_NavigateTab;
             InnerEvent.Instance().NavigateOrdDetailEvent += ShopOrder_NavigateOrdDetail;
 

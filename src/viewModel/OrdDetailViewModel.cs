@@ -32,7 +32,8 @@ namespace milaZa.viewModel
             // 포장 주문은 주소가 없다
             if (OrdInfo.deliveryType == 2)
             {
-                page.temp.Visibility = Visibility.Collapsed;
+                page.AddrRoad.Visibility = Visibility.Collapsed;
+                page.AddrJibun.Visibility = Visibility.Collapsed;
             }
             page.NewControl.Visibility = OrdInfo.orderStatus == 1 ? Visibility.Visible : Visibility.Collapsed;
 

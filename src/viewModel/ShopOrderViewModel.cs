@@ -15,6 +15,11 @@ namespace milaZa.viewModel
         public ShopOrderViewModel()
         {
             shopInfo = Application.Current.Properties["shopInfo"] as ShopInfo;
+        }
+
+        // 주문관리 화면이 보일 때마다 (ShopOrder Loaded) 건수를 다시 읽고 구독, Unloaded 에서 UnSubscribeEvent
+        public void SubscribeEvent()
+        {
             ReloadOrdCnt();
 
             Mqtt.Instance().AddOrdSubscribe += ReloadOrdCntAction;
