@@ -132,7 +132,6 @@ namespace milaZa
             InnerEvent.Instance().SetRidrEvent -= SetRiderAction;
             InnerEvent.Instance().WrapSendEvent -= WrapSendAction;
             Mqtt.UnSubscribe();
-            Application.Current.Shutdown();
         }
     }
 }

@@ -103,6 +103,14 @@ namespace milaZa.login
         private void window_Loaded(object sender, RoutedEventArgs e)
         {
             this.DataContext = new LoginViewModel();
+
+            CurrentTimeTxt.Text = DateTime.Now.ToString("MM.dd (ddd) HH:mm");
+
+            DispatcherTimer timer = new DispatcherTimer();
+            timer.Interval = new TimeSpan(0, 0, 1);
+            timer.Tick += Timer_Tick;
+            timer.Start();
+
             try
             {
                 RegistryKey regKey = Registry.CurrentUser.OpenSubKey("milaZa");
@@ -142,13 +150,6 @@ namespace milaZa.login
             {
                 LogUtil.Instance().Log(string.Format("error in Login_Loaded {0}", ex));
             }
-
-            CurrentTimeTxt.Text = DateTime.Now.ToString("MM.dd (ddd) HH:mm");
-
-            DispatcherTimer timer = new DispatcherTimer();
-            timer.Interval = new TimeSpan(0, 0, 1);
-            timer.Tick += Timer_Tick;
-            timer.Start();
         }
 
         #region 점주님을 위한 환경설정

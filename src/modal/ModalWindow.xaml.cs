@@ -87,7 +87,7 @@ namespace milaZa.modal
                     break;
                 case 3:
                     // 연결된 대행사와 직접 배달
-                    List<DeliAgcyItem> deliWays = mainApi.getUseDeliAgcy(shopId).Where(x => x.ConnectionStatus == 1).ToList();
+                    ObservableCollection<DeliAgcyItem> deliWays = mainApi.getUseDeliAgcy(shopId);
                     deliWays.Add(new DeliAgcyItem { agencyType = 0, agencyName = "직접 배달" });
                     DeliWayList.ItemsSource = deliWays;
                     DeliWayList.SelectedIndex = 0;

@@ -18,8 +18,8 @@ namespace milaZa.page
     public partial class PrintSetting : Page
     {
         // PrintAction.SettingReload 가 읽는 키
-        private const string PrintKey = @"HKEY_CURRENT_USER\milaZa\PrintSetting";
-        private const string OutputKey = @"HKEY_CURRENT_USER\milaZa\OutputSetting";
+        private const string PrintKey = @"milaZa\PrintSetting";
+        private const string OutputKey = @"milaZa\OutputSetting";
 
         public ObservableCollection<PrintInfo> PrintInfoList { get; set; } = new ObservableCollection<PrintInfo>();
 
@@ -33,13 +33,14 @@ namespace milaZa.page
 
         public PrintSetting()
         {
-            var json = Registry.GetValue(PrintKey, "setting", null) as string;
+            var json = Registry.CurrentUser.OpenSubKey(PrintKey)?.GetValue("setting") as string;
             if (json != null)
             {
                 PrintInfoList = JsonConvert.DeserializeObject<ObservableCollection<PrintInfo>>(json);
             }
-            CustIsUse = Convert.ToBoolean(Registry.GetValue(OutputKey, "CustIsUse", null));
-            CookIsUse = Convert.ToBoolean(Registry.GetValue(OutputKey, "CookIsUse", null));
+            RegistryKey outputKey = Registry.CurrentUser.OpenSubKey(OutputKey);
+            CustIsUse = Convert.ToBoolean(outputKey?.GetValue("CustIsUse"));
+            CookIsUse = Convert.ToBoolean(outputKey?.GetValue("CookIsUse"));
 
             InitializeComponent();
         }
@@ -57,9 +58,10 @@ namespace milaZa.page
 
         private void SaveBtn_Click(object sender, RoutedEventArgs e)
         {
-            Registry.SetValue(PrintKey, "setting", JsonConvert.SerializeObject(PrintInfoList));
-            Registry.SetValue(OutputKey, "CustIsUse", CustIsUse);
-            Registry.SetValue(OutputKey, "CookIsUse", CookIsUse);
+            Registry.CurrentUser.CreateSubKey(PrintKey).SetValue("setting", JsonConvert.SerializeObject(PrintInfoList));
+            RegistryKey outputKey = Registry.CurrentUser.CreateSubKey(OutputKey);
+            outputKey.SetValue("CustIsUse", CustIsUse);
+            outputKey.SetValue("CookIsUse", CookIsUse);
             MessageBox.Show("저장되었습니다");
         }
 

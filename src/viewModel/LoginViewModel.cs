@@ -314,6 +314,7 @@ namespace milaZa.viewModel
                 }
             } catch
             {
+                DongleWindow.Instance().InVisible();
                 MessageBox.Show("인터넷 연결을 확인해주세요");
              }
 
