@@ -33,7 +33,8 @@ namespace milaZa
                     // Auto-detect format, supports:
                     //  - Binary Excel files (2.0-2007)
                     //  - OpenXml Excel files (2007+)
-                    using (var reader = ExcelReaderFactory.CreateReader(stream))
+                    // CSV 는 형식을 알아낼 서명이 없으므로 확장자로 CSV 리더를 쓴다
+                    using (var reader = Path.GetExtension(fileOpen.FileName).ToLower() == ".csv" ? ExcelReaderFactory.CreateCsvReader(stream) : ExcelReaderFactory.CreateReader(stream))
                     {
                         DataTable dt = reader.AsDataSet().Tables[0];
 

@@ -161,8 +161,9 @@ namespace milaZa
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogUtil.Instance().Log($"SoundWorker Error: {ex}");
                 return;
             }
         }
@@ -216,6 +217,7 @@ namespace milaZa
             }
 
             RegistryKey AlarmKey = RootKey.OpenSubKey("AlarmSetting");
+            RootKey.Close();
 
             if (AlarmKey == null)
             {
@@ -225,11 +227,13 @@ namespace milaZa
 
             if (!Convert.ToBoolean(AlarmKey.GetValue("IsUseAlarm")))
             {
+                AlarmKey.Close();
                 waveOutSetVolume(IntPtr.Zero, 0x00000000u);
                 return;
             }
 
             int volumePercent = Convert.ToInt32(AlarmKey.GetValue("volume"));
+            AlarmKey.Close();
 
             try
             {

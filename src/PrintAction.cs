@@ -81,6 +81,7 @@ namespace milaZa {
             }
 
             object printSettingJson = ddpRegPrintSetting.GetValue("setting");
+            ddpRegPrintSetting.Close();
             if (printSettingJson == null) {
                 MessageBox.Show("프린터 설정이 필요합니다");
                 return false;
@@ -115,6 +116,7 @@ namespace milaZa {
                 OutputReg.SetValue("OriginRecipt", json);
                 OutputReg.SetValue("updateKey", true); // updateKey 설정
             }
+            ddReg.Close();
 
             return true;
         }
@@ -213,6 +215,7 @@ namespace milaZa {
                 } catch (UnauthorizedAccessException ex) {
                     MessageBox.Show($"{info.Port} 포트에 접근할 수 없습니다. 포트가 이미 사용 중일 수 있습니다.\n{ex.Message}", "오류", MessageBoxButton.OK, MessageBoxImage.Error);
                 } catch (Exception ex) {
+                    SerialDisConnect();
                     MessageBox.Show("프린터 출력 중 오류가 발생했습니다: " + ex.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
@@ -222,7 +225,7 @@ namespace milaZa {
         {
             // 주문서 출력 형식
             // Key값으로 대체    
-            SetList = JsonConvert.DeserializeObject<List<OutputItem>>(OutputReg.GetValue("OrdDeliRecipt") as string); // 출력 설정 목록 불러오기
+            SetList = JsonConvert.DeserializeObject<List<OutputItem>>(OutputReg.GetValue(data.deliveryType == 2 ? "OrdWrapRecipt" : "OrdDeliRecipt") as string); // 출력 설정 목록 불러오기
             string title = string.Empty;    // 영수증 상단 제목 담을 변수
 
             // 주문 유형에 따른 제목 설정
@@ -341,17 +344,22 @@ namespace milaZa {
                 return;
             }
             foreach (var info in PrintInfoList) {
-                if (info.ConnectType == "1" && string.IsNullOrEmpty(info.Port) || info.ConnectType != "1" && (string.IsNullOrEmpty(info.Port) || info.BaudRate == 0)) {
+                if (info.ConnectType == "1" && (string.IsNullOrEmpty(info.Port) || info.BaudRate == 0) || info.ConnectType != "1" && string.IsNullOrEmpty(info.Port)) {
                     continue; // Skip invalid entries
                 }
                 printInfo = info; // Assign to instance variable if needed for further actions
-                if (info.ConnectType == "1") { // Serial Port
+                try {
+                    if (info.ConnectType == "1") { // Serial Port
+                        SerialDisConnect();
+                        ConnectToSerialPort(info);
+                        PerformPrintForSerial(data, info); // Custom method for handling serial port printing
+                        SerialDisConnect();
+                    } else if (info.ConnectType == "3") { // USB Port
+                        PerformPrintForUsb(data, info); // Custom method for handling USB port printing
+                    }
+                } catch (Exception ex) {
                     SerialDisConnect();
-                    ConnectToSerialPort(info);
-                    PerformPrintForSerial(data, info); // Custom method for handling serial port printing
-                    SerialDisConnect();
-                } else if (info.ConnectType == "3") { // USB Port
-                    PerformPrintForUsb(data, info); // Custom method for handling USB port printing
+                    MessageBox.Show("프린터 출력 중 오류가 발생했습니다: " + ex.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -656,10 +664,12 @@ namespace milaZa {
                                 serialPort.WriteLine(command.Cut);
                             }
                         }
-                    } catch (TimeoutException) {
+                    } catch (TimeoutException ex) {
+                        MessageBox.Show("시리얼 프린터 테스트 중 오류가 발생했습니다: " + ex.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
                     } catch (UnauthorizedAccessException ex) {
                         MessageBox.Show(printInfo.Port + " 포트에 접근할 수 없습니다. 포트가 이미 사용 중일 수 있습니다.\n" + ex.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
-                    } catch (Exception) {
+                    } catch (Exception ex) {
+                        MessageBox.Show("시리얼 프린터 테스트 중 오류가 발생했습니다: " + ex.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 } else if (printInfo.ConnectType == "3") // USB mode
                 {
@@ -676,7 +686,9 @@ namespace milaZa {
                                 printDocument.PrintPage += (sender, e) =>
                                 {
                                     string stOut = TestFrintForm(printInfo);
-                                    e.Graphics.DrawString(stOut, new Font("Dotum", 9), Brushes.Black, 0, 0);
+                                    using (Font font = new Font("Dotum", 9)) {
+                                        e.Graphics.DrawString(stOut, font, Brushes.Black, 0, 0);
+                                    }
                                 };
                                 printDocument.Print(); // 테스트 출력 실행
                             }
@@ -726,7 +738,9 @@ namespace milaZa {
                     } catch (TimeoutException) {
                         SerialDisConnect();
                     } catch (UnauthorizedAccessException) {
+                        SerialDisConnect();
                     } catch (Exception) {
+                        SerialDisConnect();
                     }
 
 
@@ -741,7 +755,9 @@ namespace milaZa {
                         printDocument.PrinterSettings.PrinterName = printInfo.Port;
                         printDocument.PrintPage += (sender, e) => {
                             string receiptText = TestFrintForm(printInfo);
-                            e.Graphics.DrawString(receiptText, new Font("Dotum", 9), Brushes.Black, 0, 0);
+                            using (Font font = new Font("Dotum", 9)) {
+                                e.Graphics.DrawString(receiptText, font, Brushes.Black, 0, 0);
+                            }
                         };
                         printDocument.Print();
                     }

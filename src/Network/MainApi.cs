@@ -46,14 +46,14 @@ namespace milaZa.Network
                 httpWebRequest.Method = "PUT";
                 httpWebRequest.Timeout = 10000;
 
-                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+                try
                 {
-                    streamWriter.Write(json);
-                    streamWriter.Flush();
-                    streamWriter.Close();
-
-                    try
+                    using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
+                        streamWriter.Write(json);
+                        streamWriter.Flush();
+                        streamWriter.Close();
+
                         var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                         using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                         {
@@ -62,13 +62,13 @@ namespace milaZa.Network
                             return true;
                         }
                     }
-                    catch (WebException ex)
-                    {
-                        LogUtil.Instance().Log($"error in PutWeatherExtraChange : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+                }
+                catch (WebException ex)
+                {
+                    ex.Response?.Close();
+                    LogUtil.Instance().Log($"error in PutWeatherExtraChange : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                        return false;
-                    }
-
+                    return false;
                 }
             }
         }
@@ -94,6 +94,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getOrdDetail : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -122,6 +123,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in ShopInfo : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -167,6 +169,8 @@ namespace milaZa.Network
                     temp2.Add(int.Parse(str));
                 }
             }
+            alarmKey.Close();
+            softKey.Close();
 
             if (temp2.Count < 1)
             {
@@ -204,6 +208,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"[getStoreOrdList] 예외 발생: {ex}, url: {httpWebRequest.Method}, {url}");
             }
 
@@ -242,6 +247,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getOrdList : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -269,6 +275,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getMallOrdDetail : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -301,7 +308,7 @@ namespace milaZa.Network
             }
 
             string url = this.baseUrl + "/excel/v2/shipment";
-            string query1 = $"?createFileName={statusName}배송데이터({shopName})" + "&excelDataType=1";
+            string query1 = $"?createFileName={Uri.EscapeDataString($"{statusName}배송데이터({shopName})")}" + "&excelDataType=1";
             string query2 = $"&startDateTime={startTs}&endDateTime={endTs}&topShopId={topShopId}&shopId={shopId}";
             var statusList = shipmentStatusList.Select(x => x.ToString()).ToArray();
             string query3 = "&shipmentStatusList=" + string.Join(",", statusList);
@@ -319,6 +326,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in GetExcelFile : {ex} \t url : {httpWebRequest.Method} \t {url + query1 + query2 + query3 + query4}");
             }
 
@@ -353,6 +361,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getMallOrdList : {ex} \t url : {httpWebRequest.Method} \t {url + query1}");
             }
 
@@ -393,6 +402,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getMallOrdList : {ex} \t url : {httpWebRequest.Method} \t {url + query1}");
             }
 
@@ -424,6 +434,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getShopStscs : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -456,6 +467,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getStoreStscs : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -489,6 +501,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getOrdListStat : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
             return new MallStscsList();
@@ -520,6 +533,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getOrdListStat : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -550,6 +564,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in ShopInfo : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -577,6 +592,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in ShopInfo : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -605,6 +621,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getUseDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
@@ -638,6 +655,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getUseDeliAgcyFind : {ex} \t Method: {httpWebRequest.Method} \t URL: {url}");
                 return new ObservableCollection<MappingShop>();
             }
@@ -664,6 +682,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getUseDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url} ");
             }
 
@@ -691,6 +710,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getOrdCnt : {ex} \t url : {httpWebRequest.Method} \t {url} ");
             }
 
@@ -721,7 +741,7 @@ namespace milaZa.Network
                 alarmKey.SetValue("ShopIds", string.Join(",", temp2.Select(i => i.ToString()).ToArray()));
             }
 
-            if (alarmKey.GetValue("ShopIds") as string != string.Empty)
+            if (!string.IsNullOrEmpty(alarmKey.GetValue("ShopIds") as string))
             {
                 var searchStr = (alarmKey.GetValue("ShopIds") as string).Split(',');
                 foreach (var str in searchStr)
@@ -729,6 +749,8 @@ namespace milaZa.Network
                     temp2.Add(int.Parse(str));
                 }
             }
+            alarmKey.Close();
+            softKey.Close();
 
 
             if (temp2.Count < 1)
@@ -755,6 +777,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getStoreOrdCnt : {ex} \t url : {httpWebRequest.Method} \t {url} ");
             }
 
@@ -782,6 +805,7 @@ namespace milaZa.Network
             }
             catch (WebException ex)
             {
+                ex.Response?.Close();
                 LogUtil.Instance().Log($"error in getLastNoti : {ex} \t url : {httpWebRequest.Method} \t {url} ");
             }
 
@@ -858,14 +882,14 @@ namespace milaZa.Network
             httpWebRequest.ContentType = "application/json";
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -874,13 +898,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutShipmentStatusChange : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutShipmentStatusChange : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -918,14 +942,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -934,13 +958,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutShopSta : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutShopSta : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -965,14 +989,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -981,14 +1005,14 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    System.Windows.MessageBox.Show(json, ex.Message);
-                    LogUtil.Instance().Log($"error in PutShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                System.Windows.MessageBox.Show(json, ex.Message);
+                LogUtil.Instance().Log($"error in PutShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1011,14 +1035,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1027,13 +1051,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaCook : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaCook : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1056,14 +1080,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1072,13 +1096,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaWrapCmpl : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaWrapCmpl : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1105,14 +1129,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1121,13 +1145,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1148,14 +1172,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "POST";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1163,13 +1187,13 @@ namespace milaZa.Network
                     }
                     return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PostShopStaSched : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PostShopStaSched : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1197,14 +1221,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "POST";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1214,25 +1238,24 @@ namespace milaZa.Network
                     }
                     return true;
                 }
-                catch (WebException ex)
+            }
+            catch (WebException ex)
+            {
+                using (var errorResponse = (HttpWebResponse)ex.Response)
                 {
-                    using (var errorResponse = (HttpWebResponse)ex.Response)
+                    if (errorResponse != null)
                     {
-                        if (errorResponse != null)
+                        using (var reader = new StreamReader(errorResponse.GetResponseStream()))
                         {
-                            using (var reader = new StreamReader(errorResponse.GetResponseStream()))
-                            {
-                                var errorBody = reader.ReadToEnd();
-                                LogUtil.Instance().Log("Error Response: " + errorBody);
-                            }
+                            var errorBody = reader.ReadToEnd();
+                            LogUtil.Instance().Log("Error Response: " + errorBody);
                         }
                     }
-
-                    LogUtil.Instance().Log($"error in PostDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url}");
-
-                    return false;
                 }
 
+                LogUtil.Instance().Log($"error in PostDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url}");
+
+                return false;
             }
         }
 
@@ -1255,14 +1278,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1271,13 +1294,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaPkupCmpl : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaPkupCmpl : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1300,14 +1323,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1316,13 +1339,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaPkup : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaPkup : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1345,14 +1368,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1361,13 +1384,13 @@ namespace milaZa.Network
                         return true;
                     }
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdStaCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdStaCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1391,14 +1414,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "POST";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1406,13 +1429,13 @@ namespace milaZa.Network
                     }
                     return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PostCallRider : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PostCallRider : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1420,6 +1443,10 @@ namespace milaZa.Network
         public bool PostCallRiderCnel(string ordId, int agcyTpcd)
         {
             var bottomList = getBottomShopList().ToList();
+            if (bottomList.Count < 1)
+            {
+                return false;
+            }
 
             var riderEnum = new CallRiderCnelRequest()
             {
@@ -1437,14 +1464,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "POST";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1452,13 +1479,13 @@ namespace milaZa.Network
                     }
                     return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PostCallRiderCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PostCallRiderCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
@@ -1479,14 +1506,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "POST";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1494,18 +1521,18 @@ namespace milaZa.Network
                     }
                     return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PostWrapPush : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PostWrapPush : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
-
+                return false;
             }
         }
 
 
-        public void PutBottomShopPause(int modiId, int modiTp, int targetId, string startTm, string endTm)
+        public bool PutBottomShopPause(int modiId, int modiTp, int targetId, string startTm, string endTm)
         {
             var modiInfo = new List<TempModel2>(){new TempModel2()
             {
@@ -1533,28 +1560,29 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
                         var str = streamReader.ReadToEnd();
                     }
 
-                    return;
+                    return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutBottomShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutBottomShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return;
-                }
+                return false;
             }
         }
 
@@ -1584,14 +1612,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1600,12 +1628,13 @@ namespace milaZa.Network
 
                     return;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutBottomShopStart : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutBottomShopStart : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return;
-                }
+                return;
             }
         }
 
@@ -1630,14 +1659,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1646,12 +1675,13 @@ namespace milaZa.Network
 
                     return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutOrdMgtSta : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutOrdMgtSta : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return false;
-                }
+                return false;
             }
         }
 
@@ -1674,14 +1704,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1690,17 +1720,17 @@ namespace milaZa.Network
 
                     return;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutShopResume : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutShopResume : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return;
-                }
-
+                return;
             }
         }
 
-        public void PutShopPause(ShopInfo shopInfo, object shopStatusItemList)
+        public bool PutShopPause(ShopInfo shopInfo, object shopStatusItemList)
         {
             var sendObj = new Dictionary<string, object>()
             {
@@ -1719,14 +1749,14 @@ namespace milaZa.Network
             httpWebRequest.Method = "PUT";
             httpWebRequest.Timeout = 10000;
 
-            using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                streamWriter.Write(json);
-                streamWriter.Flush();
-                streamWriter.Close();
-
-                try
+                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
+                    streamWriter.Write(json);
+                    streamWriter.Flush();
+                    streamWriter.Close();
+
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
@@ -1734,15 +1764,15 @@ namespace milaZa.Network
 
                     }
 
-                    return;
+                    return true;
                 }
-                catch (WebException ex)
-                {
-                    LogUtil.Instance().Log($"error in PutShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+            }
+            catch (WebException ex)
+            {
+                ex.Response?.Close();
+                LogUtil.Instance().Log($"error in PutShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                    return;
-                }
-
+                return false;
             }
         }
 
@@ -1766,14 +1796,14 @@ namespace milaZa.Network
                 httpWebRequest.Method = "PUT";
                 httpWebRequest.Timeout = 10000;
 
-                using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+                try
                 {
-                    streamWriter.Write(json);
-                    streamWriter.Flush();
-                    streamWriter.Close();
-
-                    try
+                    using (var streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
+                        streamWriter.Write(json);
+                        streamWriter.Flush();
+                        streamWriter.Close();
+
                         var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                         using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                         {
@@ -1782,13 +1812,13 @@ namespace milaZa.Network
 
                         continue;
                     }
-                    catch (WebException ex)
-                    {
-                        LogUtil.Instance().Log($"error in PutShopOrdCmplTm : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+                }
+                catch (WebException ex)
+                {
+                    ex.Response?.Close();
+                    LogUtil.Instance().Log($"error in PutShopOrdCmplTm : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
-                        continue;
-                    }
-
+                    continue;
                 }
             }
         }

@@ -119,6 +119,7 @@ namespace milaZa.login
                     return;
                 }
                 RegistryKey loginKey = regKey.OpenSubKey("Login");
+                regKey.Close();
                 if (loginKey == null)
                 {
                     return;
@@ -133,12 +134,14 @@ namespace milaZa.login
                 {
                     string token = (string)loginKey.GetValue(@"loginToken");
                     int userId = (int)loginKey.GetValue(@"userId");
+                    loginKey.Close();
                     DongleWindow.Instance().InVisible();
                     viewModel.LoginByToken(token, userId, this);
                 }
                 else if (loginKey.GetValue(@"loginId") != null)
                 {
                     string id = (string)loginKey.GetValue(@"loginId");
+                    loginKey.Close();
                     viewModel.Id = id;
                     viewModel.OnPropertyChanged("Id");
                     viewModel.IsStoreId = true;

@@ -1,7 +1,7 @@
 /*
  * Shows the list of partner shops from MainApi.getBottomShopList and lets staff open a dialog for
  * one shop from its button. The list is fetched again on page load, whenever the Mqtt singleton
- * raises SetShopSubscribe, and after each dialog closes. Each refresh assigns a new collection and
+ * raises SetShopSubscribe while the page is shown, and after each dialog closes. Each refresh assigns a new collection and
  * raises PropertyChanged, which is how the ItemsControl, bound by ElementName to this page, picks
  * up the new list. The two arrow buttons scroll the list by a fixed step.
  */
@@ -35,10 +35,7 @@ namespace milaZa.page
         {
             InitializeComponent();
             Loaded += Page_Loaded;
-
-            // ShopInfoAction runs the refresh through DispatcherService, so the bound property is
-            // replaced via the dispatcher and not directly in the Mqtt callback.
-            Mqtt.Instance().SetShopSubscribe += ShopInfoAction;
+            Unloaded += (sender, e) => Mqtt.Instance().SetShopSubscribe -= ShopInfoAction;
         }
 
         private void ShopInfoAction(object sender, Object data)
@@ -58,6 +55,10 @@ namespace milaZa.page
             // type.
             shopInfo = Application.Current.Properties["shopInfo"] as ShopInfo;
             BottomShopList = mainApi.getBottomShopList();
+
+            // ShopInfoAction runs the refresh through DispatcherService, so the bound property is
+            // replaced via the dispatcher and not directly in the Mqtt callback.
+            Mqtt.Instance().SetShopSubscribe += ShopInfoAction;
 
             foreach (BottomShopItem bottomShopItem in BottomShopList)
             {

@@ -200,6 +200,7 @@ namespace milaZa.page
                 }
                 catch(System.Exception e2)
                 {
+                    MessageBox.Show("주문 정보를 불러오지 못해 출력하지 못했습니다: " + e2.Message);
                 }
 
                                 

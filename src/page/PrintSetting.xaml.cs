@@ -47,7 +47,7 @@ namespace milaZa.page
 
         private void AddBtn_Click(object sender, RoutedEventArgs e)
         {
-            // BaudRate 가 0 이면 포장 주문서 출력에서 빠지므로 USB 도 기본값 유지
+            // BaudRate 가 0 인 시리얼 프린터는 포장 주문서 출력에서 빠지므로 기본값 9600
             PrintInfoList.Add(new PrintInfo() { ConnectType = "1", BaudRate = 9600, ReciptDeliNum = 1, SlipDeliNum = 1 });
         }
 

@@ -234,8 +234,8 @@ namespace milaZa.page
         public Visibility DateShow { get; set; }
         private void CheckDateShow()
         {
-            // The range label is collapsed when both values are equal and shown otherwise.
-            if(this.StartTime == this.EndTime)
+            // The range label is collapsed when both values fall on the same day and shown otherwise.
+            if(this.StartTime.Date == this.EndTime.Date)
             {
                 DateShow = Visibility.Collapsed;
             }

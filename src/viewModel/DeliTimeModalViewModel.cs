@@ -52,6 +52,7 @@ namespace milaZa.viewModel
                     DeliSetting.SetValue(shopId.ToString(), DuringTime);
                 }
             }
+            reg.Close();
             OnPropertyChanged("DuringTime");
         }
 
@@ -60,6 +61,7 @@ namespace milaZa.viewModel
         {
             window.DialogResult = false;
             window.Close();
+            DeliSetting.Close();
         }
 
         private void SetTimeAction(object obj)
@@ -70,12 +72,13 @@ namespace milaZa.viewModel
             if (DeliSetting != null)
             {
                 DeliSetting.SetValue(this.ShopId.ToString(), DuringTime);
+                DeliSetting.Close();
             }
         }
 
         private void MinusDuringTimeAction(object obj)
         {
-            if (DuringTime < 5)
+            if (DuringTime < 10)
                 return;
             DuringTime -= 5;
             OnPropertyChanged("DuringTime");

@@ -40,7 +40,9 @@ namespace milaZa.viewModel
                 DeliSetting = reg.CreateSubKey("DeliSetting");
                 DeliSetting.SetValue(shopId.ToString(), DuringTime);
             }
-            DuringTime = Convert.ToInt32(DeliSetting.GetValue(shopId.ToString()));
+            DuringTime = Convert.ToInt32(DeliSetting.GetValue(shopId.ToString(), DuringTime));
+            DeliSetting.Close();
+            reg.Close();
             OnPropertyChanged("DuringTime");
 
         }

@@ -73,6 +73,7 @@ namespace milaZa.viewModel
                     var ids = BottomShopList.Select(x => x.id).ToList();
                     AlarmShopReg.SetValue("ShopIds", String.Join(",", ids.Select(i => i.ToString()).ToArray()));
                 }
+                registryKey.Close();
             }
 
             Mqtt.Instance().SetOrdStaSubscribe += SetOrdStaAction;
@@ -228,6 +229,7 @@ namespace milaZa.viewModel
                         var ids = BottomShopList.Select(x => x.id).ToList();
                         AlarmShopReg.SetValue("ShopIds", String.Join(",", ids.Select(i => i.ToString()).ToArray()));
                     }
+                    registryKey.Close();
                 }
                 var alramIdsStr = AlarmShopReg.GetValue("ShopIds") as string;
                 List<int> alarmIds = new List<int>();
@@ -363,7 +365,10 @@ namespace milaZa.viewModel
                 {
                     if(Ord.orderStatus != OrdData.orderStatus)
                     {
-                        Ord.cookStartDateTime = now;
+                        if (OrdData.orderStatus == 2)
+                        {
+                            Ord.cookStartDateTime = now;
+                        }
                         Ord.cancelReason = OrdData.cancelReason;
                         Ord.cancelType = Convert.ToInt32(OrdData.cancelType);
                         Ord.completeTime = OrdData.completeTime;
@@ -372,8 +377,11 @@ namespace milaZa.viewModel
                 }
                 if (OrdData.orderStatus == 6 || OrdData.orderStatus == 5 || OrdData.orderStatus == 7)
                 {
-                    OrdList.Remove(Ord);
-                    OnPropertyChanged("OrdList");
+                    DispatcherService.Invoke((Action)(() =>
+                    {
+                        OrdList.Remove(Ord);
+                        OnPropertyChanged("OrdList");
+                    }));
                 }
             }
         }
@@ -489,18 +497,18 @@ namespace milaZa.viewModel
                     return;
                 }
 
+                ObservableCollection<OrdItem> LoadItems;
+                if (shopInfo.shopType == 4)
+                {
+                    LoadItems = mainApi.getOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
+                }
+                else
+                {
+                    LoadItems = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
+                }
+
                 DispatcherService.Invoke((Action)(() =>
-                {					
-                    ObservableCollection<OrdItem> LoadItems;
-                    if (shopInfo.shopType == 4)
-                    {
-                        LoadItems = mainApi.getOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
-                    }
-                    else
-                    {
-                        LoadItems = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
-                    }
-					
+                {
                     OrdList = new ObservableCollection<OrdItem>(OrdList.ToList().Concat(LoadItems.ToList()));
                     OnPropertyChanged("OrdList");
                     if (LoadItems.Count < lmtCnt)
@@ -529,17 +537,20 @@ namespace milaZa.viewModel
                 isEnd = false;
                 pageIdx = 1;
 
+                ObservableCollection<OrdItem> LoadItems;
+                if (shopInfo.shopType == 4)
+                {
+                    LoadItems = mainApi.getOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
+                }
+                else
+                {
+                    LoadItems = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
+                }
+
                 DispatcherService.Invoke((Action)(() =>
                 {
                     OrdList.Clear();
-                    if (shopInfo.shopType == 4)
-                    {
-                        OrdList = mainApi.getOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
-                    }
-                    else
-                    {
-                        OrdList = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
-                    }
+                    OrdList = LoadItems;
                     OnPropertyChanged("OrdList");
 
                 }));
@@ -618,8 +629,9 @@ namespace milaZa.viewModel
                             });
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        DispatcherService.Invoke(() => MessageBox.Show("주문 정보를 불러오지 못해 출력하지 못했습니다: " + ex.Message));
                     }
                 }
                 else
@@ -704,8 +716,9 @@ namespace milaZa.viewModel
                         });
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    DispatcherService.Invoke(() => MessageBox.Show("주문 정보를 불러오지 못해 출력하지 못했습니다: " + ex.Message));
                 }
             };
 
