@@ -7,8 +7,6 @@ using System.Media;
 using System.Runtime.InteropServices;
 using System.Timers;
 
-using Thread = System.ComponentModel.BackgroundWorker;
-
 namespace milaZa
 {
     public class NotiSound
@@ -41,7 +39,7 @@ namespace milaZa
             SetVolume();
         }
 
-        Thread SoundWorker = new Thread();
+        BackgroundWorker SoundWorker = new BackgroundWorker();
 
         Queue<SoundData> pendingQueue = new Queue<SoundData>();
 
