@@ -139,7 +139,7 @@ namespace milaZa.Network
                 return new ObservableCollection<OrdItem>();
             }
 
-            List<int> temp2 = new List<int>();
+            List<int> shopIds = new List<int>();
 
             RegistryKey softKey = Registry.CurrentUser.OpenSubKey("milaZa", true);
             if (softKey == null)
@@ -155,10 +155,10 @@ namespace milaZa.Network
 
                 bottomList.ForEach(x =>
                 {
-                    temp2.Add(x.id);
+                    shopIds.Add(x.id);
                 });
-                alarmKey.SetValue("ShopIds", string.Join(",", temp2.Select(i => i.ToString()).ToArray()));
-                LogUtil.Instance().Log("[getStoreOrdList] 새로 저장된 ShopIds: " + string.Join(",", temp2.Select(x => x.ToString()).ToArray()));
+                alarmKey.SetValue("ShopIds", string.Join(",", shopIds.Select(i => i.ToString()).ToArray()));
+                LogUtil.Instance().Log("[getStoreOrdList] 새로 저장된 ShopIds: " + string.Join(",", shopIds.Select(x => x.ToString()).ToArray()));
             }
 
             if (alarmKey.GetValue("ShopIds") as string != null && alarmKey.GetValue("ShopIds") as string != "")
@@ -166,18 +166,18 @@ namespace milaZa.Network
                 var searchStr = (alarmKey.GetValue("ShopIds") as string).Split(',');
                 foreach (var str in searchStr)
                 {
-                    temp2.Add(int.Parse(str));
+                    shopIds.Add(int.Parse(str));
                 }
             }
             alarmKey.Close();
             softKey.Close();
 
-            if (temp2.Count < 1)
+            if (shopIds.Count < 1)
             {
                 return new ObservableCollection<OrdItem>();
             }
 
-            var shopList = temp2.Select(x => x.ToString()).ToArray();
+            var shopList = shopIds.Select(x => x.ToString()).ToArray();
             var ordTpList = Array.ConvertAll(ordTpcd, x => x.ToString());
             var deliTpList = deliTpcd.Select(x => x.ToString()).ToArray();
 
@@ -557,7 +557,7 @@ namespace milaZa.Network
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
                     var txt = streamReader.ReadToEnd();
-                    LogUtil.Instance().Log(txt.ToString());
+                    LogUtil.Instance().Log(txt);
                     var result = JsonConvert.DeserializeObject<ShopInfo>(txt);
                     return result;
                 }
@@ -601,8 +601,7 @@ namespace milaZa.Network
 
         public ObservableCollection<DeliAgcyItem> getUseDeliAgcy(int Id)
         {
-            int sId = Id;
-            string url = this.baseUrl + $"/agency/v2/{sId}";
+            string url = this.baseUrl + $"/agency/v2/{Id}";
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             httpWebRequest.ContentType = "application/json";
@@ -718,7 +717,7 @@ namespace milaZa.Network
         }
         public OrdCntResponse getStoreOrdCnt()
         {
-            List<int> temp2 = new List<int>();
+            List<int> shopIds = new List<int>();
 
             RegistryKey softKey = Registry.CurrentUser.OpenSubKey("milaZa", true);
             if (softKey == null)
@@ -736,9 +735,9 @@ namespace milaZa.Network
 
                 bottomList.ForEach(x =>
                 {
-                    temp2.Add(x.id);
+                    shopIds.Add(x.id);
                 });
-                alarmKey.SetValue("ShopIds", string.Join(",", temp2.Select(i => i.ToString()).ToArray()));
+                alarmKey.SetValue("ShopIds", string.Join(",", shopIds.Select(i => i.ToString()).ToArray()));
             }
 
             if (!string.IsNullOrEmpty(alarmKey.GetValue("ShopIds") as string))
@@ -746,19 +745,19 @@ namespace milaZa.Network
                 var searchStr = (alarmKey.GetValue("ShopIds") as string).Split(',');
                 foreach (var str in searchStr)
                 {
-                    temp2.Add(int.Parse(str));
+                    shopIds.Add(int.Parse(str));
                 }
             }
             alarmKey.Close();
             softKey.Close();
 
 
-            if (temp2.Count < 1)
+            if (shopIds.Count < 1)
             {
                 return new OrdCntResponse();
             }
 
-            string url = this.baseUrl + $"/order/v2/store/count/{shopId}" + "?startDateTime=" + startTs + "&endDateTime=" + endTs + "&shopIdList=" + string.Join(",", temp2.Select(i => i.ToString()).ToArray()) + "&deliveryTypeList=1,2";
+            string url = this.baseUrl + $"/order/v2/store/count/{shopId}" + "?startDateTime=" + startTs + "&endDateTime=" + endTs + "&shopIdList=" + string.Join(",", shopIds.Select(i => i.ToString()).ToArray()) + "&deliveryTypeList=1,2";
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             httpWebRequest.ContentType = "application/json";
@@ -1201,7 +1200,7 @@ namespace milaZa.Network
         public bool PostDeliAgcy(int shopTp, int connSta, int agcyTpcd, string agcyAuthCode, string agcyConnKey, int Id = 0)
         {
             LogUtil.Instance().Log($"Auth : {(string.IsNullOrEmpty(agcyAuthCode) ? "" : "***")}, Con : {(string.IsNullOrEmpty(agcyConnKey) ? "" : "***")}");
-            DeliAgcyConnRequest postEnum = new DeliAgcyConnRequest()
+            DeliAgcyConnRequest connRequest = new DeliAgcyConnRequest()
             {
                 uuid = this.uuid,
                 connectionKey = agcyConnKey,
@@ -1213,7 +1212,7 @@ namespace milaZa.Network
                 authKey = agcyAuthCode,
             };
 
-            var json = JsonConvert.SerializeObject(postEnum);
+            var json = JsonConvert.SerializeObject(connRequest);
             string url = this.baseUrl + "/agency/v2/connection";
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -1397,7 +1396,7 @@ namespace milaZa.Network
         //라이더 호출 오더 번호를 통한 데이터
         public bool PostCallRider(string ordId, int shopId, int agcyTpcd, int reqRiderTm)
         {
-            var riderEnum = new CallRiderRequest()
+            var riderRequest = new CallRiderRequest()
             {
                 uuid = this.uuid,
                 shopId = shopId,
@@ -1406,7 +1405,7 @@ namespace milaZa.Network
                 riderCallTime = reqRiderTm
             };
 
-            var json = JsonConvert.SerializeObject(riderEnum);
+            var json = JsonConvert.SerializeObject(riderRequest);
             string url = this.baseUrl + "/agency/v2/rider-call";
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -1448,7 +1447,7 @@ namespace milaZa.Network
                 return false;
             }
 
-            var riderEnum = new CallRiderCnelRequest()
+            var riderRequest = new CallRiderCnelRequest()
             {
                 uuid = this.uuid,
                 shopId = bottomList[0].id,
@@ -1456,7 +1455,7 @@ namespace milaZa.Network
                 agencyType = agcyTpcd
             };
 
-            var json = JsonConvert.SerializeObject(riderEnum);
+            var json = JsonConvert.SerializeObject(riderRequest);
             string url = this.baseUrl + "/agency/v2/rider-cancel";
 
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -1534,7 +1533,7 @@ namespace milaZa.Network
 
         public bool PutBottomShopPause(int modiId, int modiTp, int targetId, string startTm, string endTm)
         {
-            var modiInfo = new List<TempModel2>(){new TempModel2()
+            var modiInfo = new List<BottomShopPauseItem>(){new BottomShopPauseItem()
             {
                 shopId = targetId,
                 pauseEndTs = endTm,
@@ -1542,7 +1541,7 @@ namespace milaZa.Network
                 shopStaTpcd = 5,
             } };
 
-            var sendObj = new TempModel()
+            var sendObj = new BottomShopPauseRequest()
             {
                 uuid = uuid,
                 modifierId = modiId,
@@ -1588,13 +1587,13 @@ namespace milaZa.Network
 
         public void PutBottomShopStart(int modiId, int modiTp, int targetId)
         {
-            var modiInfo = new List<BB>(){new BB()
+            var modiInfo = new List<BottomShopStartItem>(){new BottomShopStartItem()
             {
                 shopId = targetId,
                 shopStaTpcd = 6,
             } };
 
-            var sendObj = new AA()
+            var sendObj = new BottomShopStartRequest()
             {
                 uuid = uuid,
                 modifierId = modiId,
@@ -1783,10 +1782,9 @@ namespace milaZa.Network
             foreach (var item in modiObj)
             {
                 item["uuid"] = this.uuid;
-                var i = item;
 
-                i["modifierId"] = shopInfo.id;
-                i["modifierType"] = shopInfo.shopType;
+                item["modifierId"] = shopInfo.id;
+                item["modifierType"] = shopInfo.shopType;
 
                 var json = JsonConvert.SerializeObject(item);
                 string url = this.baseUrl + "/shop/v2";
@@ -1823,17 +1821,17 @@ namespace milaZa.Network
             }
         }
 
-        private struct AA
+        private struct BottomShopStartRequest
         {
             public int modifierId;
             public int modifierTp;
             public int chanlTpcd;
             public int storeId;
             public string uuid;
-            public List<BB> modiInfo;
+            public List<BottomShopStartItem> modiInfo;
         }
 
-        private struct BB
+        private struct BottomShopStartItem
         {
             public int shopId;
             public int shopStaTpcd;
@@ -1849,17 +1847,17 @@ namespace milaZa.Network
             public int ordTp;
         }
 
-        private struct TempModel
+        private struct BottomShopPauseRequest
         {
             public int modifierId;
             public int modifierTp;
             public string uuid;
             public int chanlTpcd;
             public int storeId;
-            public List<TempModel2> modiInfo;
+            public List<BottomShopPauseItem> modiInfo;
         }
 
-        private struct TempModel2
+        private struct BottomShopPauseItem
         {
             public int shopId;
             public string pauseEndTs;
