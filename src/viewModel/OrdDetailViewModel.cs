@@ -54,12 +54,12 @@ namespace milaZa.viewModel
             if (OrdData.orderStatus == 5 || OrdData.orderStatus == 6)
             {
                 UnSubscribeEvent();
-                DispatcherService.Invoke((Action)(() => page.MoveParentTab(1)));
+                DispatcherService.Invoke(() => page.MoveParentTab(1));
             }
             else if (OrdData.orderStatus == 7)
             {
                 UnSubscribeEvent();
-                DispatcherService.Invoke((Action)(() => page.MoveParentTab(2)));
+                DispatcherService.Invoke(() => page.MoveParentTab(2));
             }
         }
 

@@ -274,7 +274,7 @@ namespace milaZa.viewModel
                     ListItem.deliveryType = Ord_Status.deliveryType;
                     ListItem.totalCost = Ord_Status.totalCost;
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         OrdList.Insert(0, ListItem);
                         pageIdx = OrdList.Count / lmtCnt + 1;
@@ -291,7 +291,7 @@ namespace milaZa.viewModel
                             }
                         }
                         OnPropertyChanged("OrdList");
-                    }));
+                    });
                 }
             }
         }
@@ -331,11 +331,11 @@ namespace milaZa.viewModel
             }
             if (!OrdTpcd.Contains(OrdData.orderStatus))
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     OrdList.Remove(Ord);
                     OnPropertyChanged("OrdList");
-                }));
+                });
                 if (!isEnd)
                 {
                     ObservableCollection<OrdItem> LoadItems = new ObservableCollection<OrdItem>();
@@ -352,11 +352,11 @@ namespace milaZa.viewModel
                         isEnd = true;
                         return;
                     }
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         OrdList.Add(LoadItems[0]);
                         OnPropertyChanged("OrdList");
-                    }));
+                    });
                 }
             }
             else
@@ -377,11 +377,11 @@ namespace milaZa.viewModel
                 }
                 if (OrdData.orderStatus == 6 || OrdData.orderStatus == 5 || OrdData.orderStatus == 7)
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         OrdList.Remove(Ord);
                         OnPropertyChanged("OrdList");
-                    }));
+                    });
                 }
             }
         }
@@ -465,11 +465,11 @@ namespace milaZa.viewModel
                 }
                 if (modal == true)
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         OrdList.Remove(data);
                         OnPropertyChanged("OrdList");
-                    }));
+                    });
                     Dictionary<string, object> Args = new Dictionary<string, object>();
                     Args["orderId"] = data.id;
                     Args["completeTime"] = data.completeTime;
@@ -507,7 +507,7 @@ namespace milaZa.viewModel
                     LoadItems = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
                 }
 
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     OrdList = new ObservableCollection<OrdItem>(OrdList.ToList().Concat(LoadItems.ToList()));
                     OnPropertyChanged("OrdList");
@@ -519,7 +519,7 @@ namespace milaZa.viewModel
                     {
                         pageIdx += 1;
                     }
-                }));
+                });
             };
             backWorker.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
             {
@@ -547,13 +547,13 @@ namespace milaZa.viewModel
                     LoadItems = mainApi.getStoreOrdList(OrdTpcd, deliTpcd, pageIdx, lmtCnt);
                 }
 
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     OrdList.Clear();
                     OrdList = LoadItems;
                     OnPropertyChanged("OrdList");
 
-                }));
+                });
                 if (OrdList.Count < lmtCnt)
                 {
                     isEnd = true;
@@ -644,7 +644,7 @@ namespace milaZa.viewModel
                             modalType = 7;
                         }
                         DongleWindow.Instance().InVisible();
-                        DispatcherService.Invoke((Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
 
                             ModalWindow modalWind2 = new ModalWindow(this.window);
@@ -670,7 +670,7 @@ namespace milaZa.viewModel
                                 }
                             }
                             DongleWindow.Instance().InVisible();
-                        }));
+                        });
                     }
                 }
             };
