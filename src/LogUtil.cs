@@ -9,7 +9,7 @@ namespace milaZa
 
         private LogUtil()
         {
-            DirectoryInfo directory = new DirectoryInfo(Path.Combine(Environment.CurrentDirectory.ToString(), "Logs"));
+            DirectoryInfo directory = new DirectoryInfo(Path.Combine(Environment.CurrentDirectory, "Logs"));
             try
             {
                 if (directory.Exists)
@@ -41,7 +41,7 @@ namespace milaZa
 
         public void Log(string str)
         {
-            string folder = Path.Combine(Environment.CurrentDirectory.ToString(), "Logs");
+            string folder = Path.Combine(Environment.CurrentDirectory, "Logs");
             string path = folder + "\\Log_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
 
             DirectoryInfo directory = new DirectoryInfo(folder);

@@ -27,9 +27,7 @@ namespace milaZa.element {
         [System.ComponentModel.Description("알람 전송 횟수")]
         public int WrapCmplAlarmCnt {
             get {
-                int WrapCmplAlarmCnt = (int)GetValue(wrapCmplAlarmCntProperty);
-
-                return WrapCmplAlarmCnt;
+                return (int)GetValue(wrapCmplAlarmCntProperty);
             }
             set {
                 SetValue(wrapCmplAlarmCntProperty, value);
@@ -45,9 +43,7 @@ namespace milaZa.element {
         [System.ComponentModel.Description("커맨드")]
         public System.Windows.Input.ICommand Command {
             get {
-                System.Windows.Input.ICommand Command = (System.Windows.Input.ICommand)GetValue(CommandProperty);
-
-                return Command;
+                return (System.Windows.Input.ICommand)GetValue(CommandProperty);
             }
             set {
                 SetValue(CommandProperty, value);

@@ -60,10 +60,6 @@ namespace milaZa.page
             // replaced via the dispatcher and not directly in the Mqtt callback.
             Mqtt.Instance().SetShopSubscribe += ShopInfoAction;
 
-            foreach (BottomShopItem bottomShopItem in BottomShopList)
-            {
-
-            }
             OnPropertyChanged(nameof(this.BottomShopList));
         }
 

@@ -66,7 +66,7 @@ namespace milaZa.viewModel
 
         private void SetTimeAction(object obj)
         {
-            ((window as ModalWindow).DeliArriveTime) = DuringTime;
+            (window as ModalWindow).DeliArriveTime = DuringTime;
             window.DialogResult = true;
             window.Close();
             if (DeliSetting != null)
