@@ -42,16 +42,16 @@ namespace milaZa
                         {
                             DataRow dr = dt.Rows[i];
 
-                            var modal = new ShipmentListItem
+                            var invoice = new ShipmentListItem
                             {
                                 id = dr[1].ToString(),
                                 shipmentId = Convert.ToInt32(dr[3].ToString()),
-                                courierType = NameToString(dr[13].ToString()),
+                                courierType = CourierNameToType(dr[13].ToString()),
                                 transportDocumentNumber = dr[14].ToString(),
                             };
-                            if (modal.courierType == 0)
+                            if (invoice.courierType == 0)
                                 throw new Exception();
-                            InvoiceList.Add(modal);
+                            InvoiceList.Add(invoice);
                         }
                     }
                 }
@@ -104,7 +104,7 @@ namespace milaZa
             }
         }
 
-        private int NameToString(string name)
+        private int CourierNameToType(string name)
         {
             //택배사 이름에서 공백지우고 소문자로 바꾸고 비교하기
             switch (name.Replace(" ", "").ToLower())

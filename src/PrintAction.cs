@@ -607,7 +607,7 @@ namespace milaZa {
             return result.ToString();
         }
 
-        private string TestFrintForm(PrintInfo printInfo) {
+        private string TestPrintForm(PrintInfo printInfo) {
             StringBuilder result = new StringBuilder();
             result.AppendLine("------------------------------");
             if (printInfo.ConnectType == "1") {
@@ -659,7 +659,7 @@ namespace milaZa {
                                 serialPort.WriteLine(command.AlignCenter);
                                 serialPort.WriteLine("[띵동 - 테스트출력]");
                                 serialPort.WriteLine(command.InitializePrinter);
-                                serialPort.WriteLine(TestFrintForm(printInfo));
+                                serialPort.WriteLine(TestPrintForm(printInfo));
                                 serialPort.WriteLine(command.Cut);
                                 serialPort.WriteLine(command.Cut);
                             }
@@ -685,7 +685,7 @@ namespace milaZa {
                                 printDocument.PrinterSettings.PrinterName = printInfo.Port;
                                 printDocument.PrintPage += (sender, e) =>
                                 {
-                                    string stOut = TestFrintForm(printInfo);
+                                    string stOut = TestPrintForm(printInfo);
                                     using (Font font = new Font("Dotum", 9)) {
                                         e.Graphics.DrawString(stOut, font, Brushes.Black, 0, 0);
                                     }
@@ -731,7 +731,7 @@ namespace milaZa {
 
                         // 테스트 인쇄 명령
                         PrintInitTitle("프린터 스캔", 5);
-                        _serialPort.WriteLine(TestFrintForm(printInfo));
+                        _serialPort.WriteLine(TestPrintForm(printInfo));
                         _serialPort.WriteLine(command.Cut);
 
                         SerialDisConnect();
@@ -754,7 +754,7 @@ namespace milaZa {
                     using (var printDocument = new PrintDocument()) {
                         printDocument.PrinterSettings.PrinterName = printInfo.Port;
                         printDocument.PrintPage += (sender, e) => {
-                            string receiptText = TestFrintForm(printInfo);
+                            string receiptText = TestPrintForm(printInfo);
                             using (Font font = new Font("Dotum", 9)) {
                                 e.Graphics.DrawString(receiptText, font, Brushes.Black, 0, 0);
                             }

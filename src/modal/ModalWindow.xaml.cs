@@ -27,7 +27,7 @@ namespace milaZa.modal
         // 1 : 조리 시간
         public int DuringTime { get; set; }
         public int WrapDuringTime { get; set; }
-        public bool IsCancle { get; set; }
+        public bool IsCancel { get; set; }
 
         // 3 : 배달 방법(0 직접 배달), 도착 요청 시간
         public int DeliWayCode { get; set; }

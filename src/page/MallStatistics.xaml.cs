@@ -237,7 +237,7 @@ namespace milaZa.page
         }
 
 
-        private void ChnagePageIdx(object sender, RoutedEventArgs e)
+        private void ChangePageIdx(object sender, RoutedEventArgs e)
         {
             // Page buttons are bound to the ints in Paginations, so the clicked number becomes the
             // current page.

@@ -28,12 +28,12 @@ namespace milaZa.page
             param = String.Format("?token={0}&channelType=2&userType={1}&userId={2}", userInfo.token, shopInfo.shopType, shopInfo.id);
         }
 
-        private void Button_Click2(object sender, RoutedEventArgs e)
+        private void CeoWebSiteBtn_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start(CeoWebSite + "/v2" + param);
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void MenuBtn_Click(object sender, RoutedEventArgs e)
         {
             var menu = (milaZa.viewModel.Menu)((Button) sender).DataContext;
 

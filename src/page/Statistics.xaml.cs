@@ -221,7 +221,7 @@ namespace milaZa.page
         }
 
 
-        private void ChnagePageIdx(object sender, RoutedEventArgs e)
+        private void ChangePageIdx(object sender, RoutedEventArgs e)
         {
             // The button's DataContext is the page number it shows, taken from Paginations.
             this.PageIdx = (int)(sender as Button).DataContext;

@@ -57,7 +57,7 @@ namespace milaZa.viewModel
         private void SetCnelAction(object obj)
         {
             window.DialogResult = false;
-            (window as ModalWindow).IsCancle = true;
+            (window as ModalWindow).IsCancel = true;
             window.Close();
         }
 

@@ -62,7 +62,7 @@ namespace milaZa.viewModel
             DongleWindow.Instance().Visible();
             SetTLS();
 
-            DoLogin = new Command(ExcutedDoLoginAsync, CanExcuted);
+            DoLogin = new Command(ExcutedDoLogin, CanExcuted);
             AutoLoginChange = new Command(ExcutedAutoLoginChange, CanExcuted);
 
             DongleWindow.Instance().InVisible();
@@ -133,7 +133,7 @@ namespace milaZa.viewModel
         }
 
         // 로그인 시도
-        private void ExcutedDoLoginAsync(object obj)
+        private void ExcutedDoLogin(object obj)
         {
             if (worker.IsBusy)
             {

@@ -41,7 +41,7 @@ namespace milaZa.viewModel
             InnerEvent.Instance().OrdEvent += SetOrdStaAction;
         }
 
-        public void SetOrdStaAction(Object seder, Object data)
+        public void SetOrdStaAction(Object sender, Object data)
         {
             var mqttDataStr = Newtonsoft.Json.JsonConvert.SerializeObject(data);
             var mqttData_Data = Newtonsoft.Json.Linq.JObject.Parse(mqttDataStr)["Data"];

@@ -231,11 +231,11 @@ namespace milaZa.viewModel
                     }
                     registryKey.Close();
                 }
-                var alramIdsStr = AlarmShopReg.GetValue("ShopIds") as string;
+                var alarmIdsStr = AlarmShopReg.GetValue("ShopIds") as string;
                 List<int> alarmIds = new List<int>();
-                if (!string.IsNullOrEmpty(alramIdsStr) && alramIdsStr.Trim() != string.Empty)
+                if (!string.IsNullOrEmpty(alarmIdsStr) && alarmIdsStr.Trim() != string.Empty)
                 {
-                    foreach (string alarmIdStr in alramIdsStr.Split(','))
+                    foreach (string alarmIdStr in alarmIdsStr.Split(','))
                     {
                         int alarmIdInt;
                         if (int.TryParse(alarmIdStr.Trim(), out alarmIdInt))
@@ -304,7 +304,7 @@ namespace milaZa.viewModel
 
             OrdItem Ord = OrdList.FirstOrDefault(x => x.id == RidrData.orderId);
 
-            LogUtil.Instance().Log($"OrdListViewModel 275 line : {MqttDataStr}");
+            LogUtil.Instance().Log($"SetRiderAction : {MqttDataStr}");
 
             if (Ord == null)
             {
@@ -318,7 +318,7 @@ namespace milaZa.viewModel
             }
         }
 
-        public void SetOrdStaAction(Object seder, Object data)
+        public void SetOrdStaAction(Object sender, Object data)
         {
             var mqttDataStr = Newtonsoft.Json.JsonConvert.SerializeObject(data);
             var mqttData_Data = Newtonsoft.Json.Linq.JObject.Parse(mqttDataStr)["Data"];
@@ -385,7 +385,7 @@ namespace milaZa.viewModel
                 }
             }
         }
-        public void SetOrdAction(Object seder, Object data)
+        public void SetOrdAction(Object sender, Object data)
         {
             var mqttData_Data = Newtonsoft.Json.Linq.JObject.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(data))["Data"];
             SetOrderMessage ChangeData = mqttData_Data.ToObject<SetOrderMessage>();
@@ -448,7 +448,7 @@ namespace milaZa.viewModel
         private void FinishOrderAction(Object obj)
         {
             OrdItem data = obj as OrdItem;
-            bool modal = false;
+            bool result = false;
 
             DongleWindow.Instance().Visible();
 
@@ -457,13 +457,13 @@ namespace milaZa.viewModel
             {
                 if (data.deliveryType == 1)
                 {
-                    modal = mainApi.PutOrdStadeliCmpl(data.id, data.completeTime);
+                    result = mainApi.PutOrdStadeliCmpl(data.id, data.completeTime);
                 }
                 else if (data.deliveryType == 2)
                 {
-                    modal = mainApi.PutOrdStaPkupCmpl(data.id, data.completeTime);
+                    result = mainApi.PutOrdStaPkupCmpl(data.id, data.completeTime);
                 }
-                if (modal == true)
+                if (result == true)
                 {
                     DispatcherService.Invoke(() =>
                     {
@@ -636,7 +636,7 @@ namespace milaZa.viewModel
                 }
                 else
                 {
-                    if (modal == false && modalWind.IsCancle == true)
+                    if (modal == false && modalWind.IsCancel == true)
                     {
                         int modalType = 4;
                         if (data.deliveryType == 1 && data.agencyType != 0)
