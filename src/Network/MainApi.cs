@@ -124,7 +124,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in ShopInfo : {ex} \t url : {httpWebRequest.Method} \t {url}");
+                LogUtil.Instance().Log($"error in getOrdProduct : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
             return new ObservableCollection<OrdProduct>();
@@ -362,7 +362,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in getMallOrdList : {ex} \t url : {httpWebRequest.Method} \t {url + query1}");
+                LogUtil.Instance().Log($"error in getMallOrdCnt : {ex} \t url : {httpWebRequest.Method} \t {url + query1}");
             }
 
             return new MallOrdCnt();
@@ -502,7 +502,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in getOrdListStat : {ex} \t url : {httpWebRequest.Method} \t {url}");
+                LogUtil.Instance().Log($"error in getMallOrdListStat : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
             return new MallStscsList();
         }
@@ -593,7 +593,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in ShopInfo : {ex} \t url : {httpWebRequest.Method} \t {url}");
+                LogUtil.Instance().Log($"error in getBottomShopList : {ex} \t url : {httpWebRequest.Method} \t {url}");
             }
 
             return new ObservableCollection<BottomShopItem>();
@@ -682,7 +682,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in getUseDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url} ");
+                LogUtil.Instance().Log($"error in getAllDeliAgcy : {ex} \t url : {httpWebRequest.Method} \t {url} ");
             }
 
             return new ObservableCollection<DeliAgcyItem>();
@@ -1009,7 +1009,7 @@ namespace milaZa.Network
             {
                 ex.Response?.Close();
                 System.Windows.MessageBox.Show(json, ex.Message);
-                LogUtil.Instance().Log($"error in PutShopPause : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+                LogUtil.Instance().Log($"error in PutShopMultiSta : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
                 return false;
             }
@@ -1349,7 +1349,7 @@ namespace milaZa.Network
         }
 
         //주문 배달 완료 처리
-        public bool PutOrdStadeliCmpl(string ordId, int cmplExpTime)
+        public bool PutOrdStaDeliCmpl(string ordId, int cmplExpTime)
         {
             PutChangeState putOrdInfo = new PutChangeState()
             {
@@ -1387,7 +1387,7 @@ namespace milaZa.Network
             catch (WebException ex)
             {
                 ex.Response?.Close();
-                LogUtil.Instance().Log($"error in PutOrdStaCnel : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
+                LogUtil.Instance().Log($"error in PutOrdStaDeliCmpl : {ex} \t url : {httpWebRequest.Method} \t {url} \t Body : {json}");
 
                 return false;
             }

@@ -457,7 +457,7 @@ namespace milaZa.viewModel
             {
                 if (data.deliveryType == 1)
                 {
-                    result = mainApi.PutOrdStadeliCmpl(data.id, data.completeTime);
+                    result = mainApi.PutOrdStaDeliCmpl(data.id, data.completeTime);
                 }
                 else if (data.deliveryType == 2)
                 {
