@@ -25,10 +25,8 @@ namespace milaZa.Network
         public MainApi()
         {
             baseUrl = System.Configuration.ConfigurationManager.AppSettings["PosApiUrl"];
-            DateTime sd = DateTime.Now;
-            startTs = sd.AddDays(-20).ToString("yyyy-MM-dd 00:00:00");
-            DateTime ed = DateTime.Now;
-            endTs = ed.AddDays(1).ToString("yyyy-MM-dd 00:00:00");
+            startTs = DateTime.Now.AddDays(-20).ToString("yyyy-MM-dd 00:00:00");
+            endTs = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd 00:00:00");
 
 
             shopId = (System.Windows.Application.Current.Properties["userInfo"] as UserInfo).userId;
@@ -927,7 +925,7 @@ namespace milaZa.Network
             }
 
 
-            if (shopStat == 6 && shopStat != 5)
+            if (shopStat == 6)
             {
                 sendObj["salesStartDateTime"] = startDt;
             }
